@@ -189,7 +189,8 @@ namespace KenKen
 		private void CreateRowPermutations()
 		{
 			// Produces all 6! = 720 orderings of 1..6; each is a candidate row, so each row
-			// already has distinct digits.
+			// already has distinct digits. Emptied first, so a second Solve doesn't add them again.
+			permutations.Clear();
 			Permute(new int[] { }, new[] { 1, 2, 3, 4, 5, 6 });
 		}
 

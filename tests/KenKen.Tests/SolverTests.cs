@@ -58,6 +58,17 @@ namespace KenKen.Tests
 		}
 
 		[Fact]
+		public void SecondCalculateKeepsTheSolutionAnd720Permutations()
+		{
+			var solver = NewSolver();
+			solver.board.FillTestData();
+			solver.Solve();
+			solver.Solve();
+			Assert.Equal(TestDataSolution, Rows(solver.solution));
+			Assert.Equal(720, solver.permutations.Count);
+		}
+
+		[Fact]
 		public void CalculateOwnPuzzleMeetsEveryRuleThenUnmeetableRuleGivesNoSolution()
 		{
 			var solver = NewSolver();
