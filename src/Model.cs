@@ -166,6 +166,7 @@ namespace KenKen
 		// try to solve puzzle: the solution found (or null) is stored in solution, so GUI can display it.
 		public void Solve()
 		{
+			solution = null;  // prepare for new solution, before any check below can throw
 			if (!board.Validate())
 				throw new Exception("Grid has letter missing from Rules"); // check grid is consistent with rules
 
@@ -174,7 +175,6 @@ namespace KenKen
 			CreateRowPermutations();
 
 			// try recursive permutation generation.
-			solution = null;  // prepare for new solution
 			TryRowSolution(new int[][] { });
 
 			Debug.WriteLine((solution == null ? "No solution" 

@@ -91,8 +91,12 @@ namespace KenKen.Tests
 		[Fact]
 		public void CalculateMessages()
 		{
-			var missing = Assert.Throws<Exception>(() => Calculate(NewSolver(), OwnGrid, OwnRules().Skip(1).ToArray()));
+			// a solver that solved before keeps no solution once the next Calculate fails
+			var solver = NewSolver();
+			Calculate(solver, OwnGrid, OwnRules());
+			var missing = Assert.Throws<Exception>(() => Calculate(solver, OwnGrid, OwnRules().Skip(1).ToArray()));
 			Assert.Equal("Grid has letter missing from Rules", missing.Message);
+			Assert.Null(solver.solution);
 
 			var grid = new[] { "xxxaaa", "aaaaaa", "aaaaaa", "aaaaaa", "aaaaaa", "aaaaaa" };
 			var rules = new[] { new Rule('A', 1, Rule.Op.plus), new Rule('X', 1, Rule.Op.minus) };
