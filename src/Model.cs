@@ -143,7 +143,7 @@ namespace KenKen
 		// counter helper
 		public static void Main()
 		{
-			var timer = new System.Diagnostics.Stopwatch();
+			var timer = new Stopwatch();
 			timer.Start();
 
 			var solver = new KenKenSolver();
@@ -268,7 +268,7 @@ namespace KenKen
 						int[][] newgrid = rows.Concat(new[] { p }).ToArray();
 						// Only rules whose lowest row is this one are evaluated, so each region is
 						// tested once, when all its cells are filled.
-						if (rulesByRow[currentRowIndex].All(r => r.Eval(board, newgrid.ToArray())))
+						if (rulesByRow[currentRowIndex].All(r => r.Eval(board, newgrid)))
  							if (TryRowSolution(newgrid)) 
 								return true;
 					}
